@@ -7,7 +7,7 @@ public interface IControl
 {
     bool IsValid();
 
-    bool CheckEvent(EGestureEvent ev, bool resetValue);
+    bool CheckEvent(EGestureEvent ev, bool resetValue = true);
 
     Vector3 ScreenPositionDelta { get;}
 

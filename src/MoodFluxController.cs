@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using PlayerLibrary;
 
 public class MoodFluxController : MonoBehaviour {
 
@@ -293,13 +292,13 @@ public class MoodFluxController : MonoBehaviour {
 		}
 
 		// A grabbed node first flies into the core, and only when m_transitionFinished is set does
-		// the grab take effect. It plays the song in the genre view or in mood mode, and otherwise
+		// the grab take effect. It plays the song in the songs view or in mood mode, and otherwise
 		// drills down into the view for that node.
 		if(m_grabbedObject != null) {
 			if(m_transitionFinished) {
 				SongData songData = m_grabbedObject.GetComponent<SongNodeData>().SongData;
 
-				if(currentView == ViewType.Genres || m_isMoodMode) {
+				if(currentView == ViewType.Songs || m_isMoodMode) {
 					moodFluxPlayer.CurrentSong = songData;
 					moodFluxPlayer.Play();
 

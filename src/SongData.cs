@@ -2,16 +2,6 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Type of node
-/// </summary>
-public enum NodeType
-{
-    Song,
-    Band,
-    Genre
-}
-
-/// <summary>
 /// Used for encapsulation of info about a certain song node
 /// </summary>
 public class SongData
