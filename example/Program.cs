@@ -104,7 +104,12 @@ public static class Program
 				s.AppendFormat(CultureInfo.InvariantCulture, "audio {0} {1:F2} / {2:F2} s, volume {3:F1}{4}\n", a.clip.name, a.time, a.clip.length, a.volume, a.isPlaying ? ", playing" : "");
 		}
 		foreach (Material m in Engine.Active().Where(g => g.renderer != null).Select(g => g.renderer.sharedMaterial).Distinct())
-			s.AppendFormat(CultureInfo.InvariantCulture, "material {0} alpha {1:F2}{2}\n", m.name, m.color.a, string.Concat(m.floats.Select(f => string.Format(CultureInfo.InvariantCulture, " {0}={1:F1}", f.Key, f.Value))));
+		{
+			s.AppendFormat(CultureInfo.InvariantCulture, "material {0} alpha {1:F2}{2}", m.name, m.color.a, string.Concat(m.floats.Select(f => string.Format(CultureInfo.InvariantCulture, " {0}={1:F1}", f.Key, f.Value))));
+			Texture2D t = m.mainTexture as Texture2D;
+			if (t != null) s.AppendFormat(CultureInfo.InvariantCulture, " texture {0}x{1}, wave {2:F2}..{3:F2}, spectrum peak {4:F2}", t.width, t.height, t.pixels.Min(c => c.r), t.pixels.Max(c => c.r), t.pixels.Max(c => c.g));
+			s.AppendLine();
+		}
 		if (camera.GetComponent<HSVScript>() != null) s.AppendFormat(CultureInfo.InvariantCulture, "hue {0:F1}\n", camera.GetComponent<HSVScript>().Hue);
 		foreach (string control in Engine.Controls) s.AppendLine("gui " + control);
 		return s.ToString();
