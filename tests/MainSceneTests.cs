@@ -12,6 +12,8 @@ public class MainSceneTests
 	{
 		StartMain();
 		Assert.Equal(Genres, Labels());
+		foreach (GameObject label in GameObject.FindGameObjectsWithTag("NodeText"))
+			Assert.Equal(Camera.main.WorldToViewportPoint(label.transform.parent.position), label.transform.position);
 		Assert.Equal(3, GameObject.FindGameObjectsWithTag("Connector").Length);
 		Assert.Equal(60f, Camera.main.fieldOfView, 0);
 		Assert.Equal(35f, GameObject.FindWithTag("OuterLayer").renderer.sharedMaterial.floats["_RimBrightness"], 1);
