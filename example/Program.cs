@@ -110,7 +110,8 @@ public static class Program
 			if (t != null) s.AppendFormat(CultureInfo.InvariantCulture, " texture {0}x{1}, wave {2:F2}..{3:F2}, spectrum peak {4:F2}", t.width, t.height, t.pixels.Min(c => c.r), t.pixels.Max(c => c.r), t.pixels.Max(c => c.g));
 			s.AppendLine();
 		}
-		if (camera.GetComponent<HSVScript>() != null) s.AppendFormat(CultureInfo.InvariantCulture, "hue {0:F1}\n", camera.GetComponent<HSVScript>().Hue);
+		HSVScript hsv = camera.GetComponent<HSVScript>();
+		if (hsv != null) s.AppendFormat(CultureInfo.InvariantCulture, "hue {0:F1}\n", hsv.Hue);
 		foreach (string control in Engine.Controls) s.AppendLine("gui " + control);
 		return s.ToString();
 	}

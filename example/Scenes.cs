@@ -14,7 +14,8 @@ public static class Scenes
 		return go;
 	}
 
-	static Camera NewCamera()
+	/// <summary>Clears the engine and the depth camera, then places the main camera.</summary>
+	static Camera NewScene()
 	{
 		Engine.Reset();
 		SenseCamera.Reset();
@@ -25,7 +26,7 @@ public static class Scenes
 	/// <summary>The 2D test scene: a camera and one object with MoodFluxPlayer2D.</summary>
 	public static void Build2D()
 	{
-		NewCamera();
+		NewScene();
 		new GameObject("Player 2D").AddComponent<MoodFluxPlayer2D>();
 		Engine.Load();
 	}
@@ -33,7 +34,7 @@ public static class Scenes
 	/// <summary>The main scene: the core, its layers and animation, the player with its input, and the prefabs.</summary>
 	public static void BuildMain(bool cameraAttached)
 	{
-		Camera camera = NewCamera();
+		Camera camera = NewScene();
 		SenseCamera.attached = cameraAttached;
 		camera.gameObject.AddComponent<HSVScript>().Material = new Material("HSV");
 		camera.gameObject.AddComponent<FFTScript>();

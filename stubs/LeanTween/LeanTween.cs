@@ -47,18 +47,16 @@ public class LeanTween : MonoBehaviour
 	public static LTDescr moveLocal(GameObject gameObject, Vector3 to, float time)
 	{
 		Transform t = gameObject.transform;
-		Vector3 from = t.localPosition;
-		bool begun = false;
-		return Add(time, f => { if (!begun) { from = t.localPosition; begun = true; } t.localPosition = from + (to - from) * f; });
+		Vector3? from = null;
+		return Add(time, f => { from = from ?? t.localPosition; t.localPosition = from.Value + (to - from.Value) * f; });
 	}
 
 	/// <summary>Turns the object by the given degrees about an axis of its own local frame.</summary>
 	public static LTDescr rotateAroundLocal(GameObject gameObject, Vector3 axis, float add, float time)
 	{
 		Transform t = gameObject.transform;
-		Quaternion from = t.localRotation;
-		bool begun = false;
-		return Add(time, f => { if (!begun) { from = t.localRotation; begun = true; } t.localRotation = from * Quaternion.AngleAxis(add * f, axis); });
+		Quaternion? from = null;
+		return Add(time, f => { from = from ?? t.localRotation; t.localRotation = from.Value * Quaternion.AngleAxis(add * f, axis); });
 	}
 
 	public static LTDescr value(GameObject gameObject, Action<float> callOnUpdate, float from, float to, float time)

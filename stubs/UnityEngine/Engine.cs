@@ -64,9 +64,7 @@ namespace UnityEngine
 		/// <summary>Takes an object and its children out of the scene, as a template for Instantiate.</summary>
 		public static GameObject MakePrefab(GameObject go)
 		{
-			go.inScene = false;
-			objects.Remove(go);
-			foreach (Transform child in go.transform) MakePrefab(child.gameObject);
+			Unregister(go);
 			return go;
 		}
 
