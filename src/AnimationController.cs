@@ -62,6 +62,8 @@ public class AnimationController : MonoBehaviour {
 	private bool inUse;
 	private bool stopping;
 	private bool starting;
+	// Counts the starts, so that a coroutine left over from an earlier run does nothing.
+	private int run;
 	
 	/// <summary>
 	/// Static, so it is shared by every instance. It is set to 1 on start and to 0 only after the
@@ -94,6 +96,7 @@ public class AnimationController : MonoBehaviour {
 		outerRingColor = outerRingMaterial.color;
 		
 		
+		run++;
 		moodFlux.animation.Play("Start");
 		StartCoroutine(StartLoopAnimation());
 	
@@ -228,10 +231,11 @@ public class AnimationController : MonoBehaviour {
     }
 	
 	/// <summary>
-	/// Requeues itself after every clip length while inUse is true. Clearing inUse ends the loop
-	/// after the current pass.
+	/// Requeues itself after every clip length while inUse is true and no later start has begun.
+	/// Clearing inUse ends the loop after the current pass.
 	/// </summary>
 	IEnumerator LoopAnimation () {
+		int startedIn = run;
 		moodFlux.animation.PlayQueued("Loop");
 		yield return new WaitForSeconds(moodFlux.animation["Loop"].length);
 	
@@ -239,14 +243,18 @@ public class AnimationController : MonoBehaviour {
 			StopAction();
 			stopping = false;
 			inUse = false;
-		} else if(inUse) {
+		} else if(inUse && startedIn == run) {
 			StartCoroutine(LoopAnimation());
 		}
 		
 	}
 	
 	IEnumerator ActivateHexagonObj (bool val, float delay, bool stopFans) {
+		int startedIn = run;
         yield return new WaitForSeconds(delay);
+		if(startedIn != run) {
+			yield break;
+		}
      	hexCapsGo.SetActive(val);
 		if(stopFans ==true) {
 			fanSpeed = 0.0f;

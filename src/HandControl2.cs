@@ -170,7 +170,7 @@ public class HandControl2 : MonoBehaviour, IControl
 		{
 			Debug.LogError("Sense manager init error: " + sts);
 		}
-		else if (sts < pxcmStatus.PXCM_STATUS_NO_ERROR)
+		if (sts < pxcmStatus.PXCM_STATUS_NO_ERROR)
 		{
 			OnDisable();
 		}
@@ -421,7 +421,8 @@ public class HandControl2 : MonoBehaviour, IControl
 			// passes.
 			y *= -Screen.height * m_scaleFactor;
 			
-			if(x != float.PositiveInfinity && y != float.PositiveInfinity
+			// Before a depth size is known the division gives an infinity of either sign or NaN.
+			if(!float.IsInfinity(x) && !float.IsNaN(x) && !float.IsInfinity(y) && !float.IsNaN(y)
 			   && x < Screen.width &&  y < Screen.height )
 			{
 				// The point is placed 10 units in front of the camera, then m_offset is added.
@@ -614,6 +615,11 @@ public class HandControl2 : MonoBehaviour, IControl
 	
 	private void ProcessLandmarks()
 	{
+		// m_faceData stays null when the face module was not available at start.
+		if(m_faceData == null)
+		{
+			return;
+		}
 		m_faceData.Update();
 		
 		if(m_faceData.QueryNumberOfDetectedFaces() > 0)

@@ -305,6 +305,9 @@ public class InputManager : MonoBehaviour
                 elapsedTime += Time.deltaTime;
                 yield return 0;
             }
+            // With a corePulseSpeed of zero or less neither half runs, so the cycle waits a frame
+            // here instead of spinning within one.
+            yield return 0;
         }
     }
 

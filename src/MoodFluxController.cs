@@ -278,9 +278,9 @@ public class MoodFluxController : MonoBehaviour {
 			yDeg = ClampAngle(yDeg, yMinLimit, yMaxLimit);
 			
 			Quaternion q = Quaternion.AngleAxis(xDeg, Vector3.up);
-			// The pitch axis is the world right axis taken back through the inverse yaw, so the
-			// pitch stays level with the current heading and does not roll.
-			Quaternion d = Quaternion.AngleAxis(yDeg, Quaternion.Inverse(q) * Vector3.right);
+			// The pitch turns about the right axis before the yaw, so it stays level with the
+			// current heading and does not roll.
+			Quaternion d = Quaternion.AngleAxis(yDeg, Vector3.right);
 			
 			desiredRotation = q*d;
 			currentRotation = transform.rotation;
@@ -540,12 +540,11 @@ public class MoodFluxController : MonoBehaviour {
 	
 	#region My Methods
 	/// <summary>
-	/// Retagging the node right away takes it out of the "Node" searches, so view transitions and
-	/// the visibility checks ignore it while it flies out.
+	/// RemoveMoodSong retags the node once it goes ahead, which takes it out of the "Node" searches,
+	/// so view transitions and the visibility checks ignore it while it flies out. While another
+	/// animation runs it gives up and the node stays as it was.
 	/// </summary>
 	private void RemoveNode(GameObject grabbedObject) {
-		grabbedObject.tag = "RemovedNode";
-
 		GameObject core = GameObject.FindGameObjectWithTag("Core");
 		Vector3 dir = (grabbedObject.transform.position - core.transform.position).normalized;
 
@@ -867,6 +866,7 @@ public class MoodFluxController : MonoBehaviour {
 			yield break;
 		
 		isAnimating = true;
+		grabbedObject.tag = "RemovedNode";
 		
 		foreach (Transform child in grabbedObject.transform) {
 			if (child.tag == "NodeText") {

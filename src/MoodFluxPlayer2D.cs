@@ -94,11 +94,13 @@ public class MoodFluxPlayer2D : MonoBehaviour
 
         songLikeness = GUI.TextField(new Rect(340, 300, 100, 100), songLikeness);
 
-        if (GUI.Button(new Rect(340 + 100, 300, 100, 100), "Add Likeness"))
+        // Like Play, the press is ignored with no current song, and also when the field does not
+        // parse as a float.
+        float likeness;
+        if (GUI.Button(new Rect(340 + 100, 300, 100, 100), "Add Likeness") && moodFluxPlayer.HasCurrentSong()
+            && float.TryParse(songLikeness, NumberStyles.Float, CultureInfo.InvariantCulture, out likeness))
         {
-            // Throws if the field does not parse as a float, and reads the current song's genre
-            // without checking that one is set.
-            moodFluxPlayer.AddLikenessCoeficient(moodFluxPlayer.CurrentSong.Genre,float.Parse(songLikeness,CultureInfo.InvariantCulture));
+            moodFluxPlayer.AddLikenessCoeficient(moodFluxPlayer.CurrentSong.Genre,likeness);
         }
 
         if (GUI.Button(new Rect(340 + 100 + 10, 150, 100, 25), "Pause") && moodFluxPlayer.HasCurrentSong())

@@ -28,8 +28,8 @@ public class MoodFluxPlayerVisualizer : MonoBehaviour
         {
             volume += System.Math.Abs(waveData[i]);
         }      
-        // Both x and y are built from the starting y scale, so a non-uniform core loses its
-        // original x; at a volume sum of 20 and amplitude 0.1 each axis grows by 0.2.
-        transform.localScale = new Vector3(volume/10*amplitude + coreScale.y, volume/10*amplitude + coreScale.y, volume/10*amplitude + coreScale.z);     
+        // Each axis grows from its starting scale; at a volume sum of 20 and amplitude 0.1 each
+        // axis grows by 0.2.
+        transform.localScale = new Vector3(volume/10*amplitude + coreScale.x, volume/10*amplitude + coreScale.y, volume/10*amplitude + coreScale.z);     
     }
 }

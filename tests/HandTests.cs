@@ -26,7 +26,10 @@ public class HandTests
 	[Fact]
 	public void HoldingTheHandOverANodeAndMovingItToTheCoreDrillsDown()
 	{
-		StartMain(true);
+		// The hand is there from the first frame, before the depth image's size is known.
+		Scenes.BuildMain(true);
+		Do(Hand(780, 360));
+		Engine.Run(20);
 		Do(Hand(889, 360), "wait 2", Hand(780, 360), "wait 5");
 		Assert.Equal(new[] { "Chamber Trio" }, Labels());
 		Assert.Equal(780, Camera.main.WorldToScreenPoint(GameObject.Find("hand(Clone)").transform.position).x, 0);

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 using static SceneDriver;
@@ -20,6 +21,16 @@ public class MainSceneTests
 		Assert.True(GameObject.FindWithTag("CoreAura").renderer.enabled);
 		Assert.Equal("Loop", GameObject.FindWithTag("CoreBody").animation.playing);
 		Assert.Equal(1f, GameObject.FindWithTag("CoreBody").transform.rotation.w, 2);
+		// Started again before the stop's caps delay and loop pass are over: neither acts on the new run.
+		AnimationController core = GameObject.FindWithTag("CoreAnimationController").GetComponent<AnimationController>();
+		core.StopCoreAnimation();
+		Engine.Run(0.5f);
+		core.StartCoreAnimation();
+		Engine.Run(20);
+		Assert.True(core.hexCapsGo.activeSelf);
+		Assert.Equal(1f, AnimationController.fanSpeed);
+		core.StopCoreAnimation();
+		Assert.Contains("End", Enumerable.Range(0, 250).Select(i => { Engine.Frame(); return GameObject.FindWithTag("CoreBody").animation.playing; }).ToList());
 	}
 
 	[Fact]
@@ -69,6 +80,11 @@ public class MainSceneTests
 		Assert.True(turned.w < 0.999f);
 		Do("move 700 300", "move 800 300");
 		Assert.Equal(turned.w, GameObject.FindWithTag("Player").transform.rotation.w);
+		// Sideways then up: the ring pitches about its own right axis, which stays level.
+		Do("down 0", "move 900 300", "move 900 320", "wait 3", "up 0");
+		Quaternion pitched = GameObject.FindWithTag("Player").transform.rotation;
+		Assert.NotEqual(0f, (pitched * Vector3.forward).y, 2);
+		Assert.Equal(0f, (pitched * Vector3.right).y, 3);
 	}
 
 	[Fact]
@@ -83,6 +99,10 @@ public class MainSceneTests
 		Do("move 650 380", "wait 2", "move 750 380", "wait 1");
 		Assert.True(Audio().isPlaying);
 		Assert.NotEqual(first, Audio().clip.name);
+		// A pulse speed of zero must not hold the frame.
+		GameObject.FindWithTag("Player").GetComponent<InputManager>().corePulseSpeed = 0;
+		Assert.True(Task.Run(() => Do("move 650 360", "wait 2", "down 1", "up 1")).Wait(10000));
+		Assert.False(Audio().isPlaying);
 	}
 
 	[Fact]
@@ -107,6 +127,16 @@ public class MainSceneTests
 		Assert.Equal(grown - 1, GameObject.FindGameObjectsWithTag("Node").Length);
 		Assert.Single(GameObject.FindGameObjectsWithTag("RemovedNode"));
 		Engine.Run(2);
+		Assert.Empty(GameObject.FindGameObjectsWithTag("RemovedNode"));
+		// A node released while another still flies out stays a node.
+		Click(60, 70);
+		Engine.Run(2);
+		Do("down 0", "up 0");
+		GameObject.FindWithTag("Player").GetComponent<MoodFluxController>().nodeMoveSpeed = 0.5f;
+		string[] left = Labels();
+		Release(left[0], false, 0.1f);
+		Release(left[1], false, 0.1f);
+		Engine.Run(20);
 		Assert.Empty(GameObject.FindGameObjectsWithTag("RemovedNode"));
 	}
 

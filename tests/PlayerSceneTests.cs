@@ -65,11 +65,15 @@ public class PlayerSceneTests
 	}
 
 	[Fact]
-	public void AddLikenessWithAnEmptyFieldLogsTheErrorAndGoesOn()
+	public void AddLikenessWithNoSongOrAnEmptyFieldIsIgnored()
 	{
 		Scenes.Build2D();
+		string log = Log(() => { Click(350, 310); Do("type 0.9"); Click(450, 310); });
+		Scenes.Build2D();
 		Click(20, 60);
-		Assert.Contains("Error: System.FormatException", Log(() => Click(450, 310)));
+		log += Log(() => Click(450, 310));
+		Assert.DoesNotContain("Error", log);
+		Assert.DoesNotContain("add likeness", log);
 		Click(350, 160);
 		Assert.True(Audio().isPlaying);
 	}

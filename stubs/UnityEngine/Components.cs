@@ -212,6 +212,12 @@ namespace UnityEngine
 		public void Play(string name)
 		{
 			queue.Clear();
+			Begin(name);
+		}
+
+		/// <summary>Starts a clip and leaves the rest of the queue waiting behind it.</summary>
+		void Begin(string name)
+		{
 			playing = name;
 			left = clips[name].length;
 			Debug.Log("[animation] " + gameObject.name + " plays " + name);
@@ -229,7 +235,7 @@ namespace UnityEngine
 			left -= Time.deltaTime;
 			if (left > 0) return;
 			playing = null;
-			if (queue.Count > 0) Play(queue.Dequeue());
+			if (queue.Count > 0) Begin(queue.Dequeue());
 		}
 
 		internal override Component CloneTo(GameObject owner)
