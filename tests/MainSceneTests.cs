@@ -129,9 +129,8 @@ public class MainSceneTests
 		Engine.Run(2);
 		Assert.Empty(GameObject.FindGameObjectsWithTag("RemovedNode"));
 		// A node released while another still flies out stays a node.
-		Click(60, 70);
-		Engine.Run(2);
-		Do("down 0", "up 0");
+		StartMain();
+		Do("down 2", "up 2", "wait 1");
 		GameObject.FindWithTag("Player").GetComponent<MoodFluxController>().nodeMoveSpeed = 0.5f;
 		string[] left = Labels();
 		Release(left[0], false, 0.1f);
