@@ -42,9 +42,7 @@ public class NoseAnalyzer
 
     private void GetDirection()
     {
-        // Despite the name this is the plain distance, not its square, and m_minDist is compared
-        // against it as such.
-        float distSqr = Vector3.Distance(m_previousPos, m_currentPos);
+        float dist = Vector3.Distance(m_previousPos, m_currentPos);
         float xDiff = m_currentPos.x - m_previousPos.x;
         float yDiff = m_currentPos.y - m_previousPos.y;
 
@@ -66,7 +64,7 @@ public class NoseAnalyzer
 
         // Vertical moves count at half the threshold: with a minimum of 0.1, an upward step of
         // 0.06 registers but a sideways one does not.
-        if (distSqr > m_minDist || IsEnoughOnVertical(distSqr))
+        if (dist > m_minDist || IsEnoughOnVertical(dist))
         {
             if (m_currDir != m_prevDir)
             {
@@ -75,7 +73,7 @@ public class NoseAnalyzer
             }
             else
             {
-                m_totalMovement += distSqr;
+                m_totalMovement += dist;
             }
         }
 
