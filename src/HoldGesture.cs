@@ -11,15 +11,12 @@ public class HoldGesture
 	private EDirection GetMovingDirection(out bool isFromRight)
 	{
 		EDirection direction = EDirection.Undefined;
-		
-		Vector3 currentPos = m_currentPosition;
-		Vector3 initialPos = m_initialPosition;
 	
 		// Compares the hold point with half the screen width, e.g. 1920 >> 1 = 960.
-		bool fromRight = (initialPos.x > Screen.width >> 1);
+		bool fromRight = (m_initialPosition.x > Screen.width >> 1);
 		isFromRight = fromRight;
 		
-		if(currentPos.x < initialPos.x)
+		if(m_currentPosition.x < m_initialPosition.x)
 		{
 			if(fromRight)
 				direction = EDirection.ToCore;
@@ -36,7 +33,7 @@ public class HoldGesture
 		
 		// A hold within 4.8% of the screen width from the centre (about 92 px at 1920) that moves
 		// toward the core becomes ToOutside, and its side is flipped.
-		float dist = (Screen.width / 2f) - initialPos.x;
+		float dist = (Screen.width / 2f) - m_initialPosition.x;
 		
 		if(fromRight && direction == EDirection.ToCore)
 		{
@@ -100,13 +97,12 @@ public class HoldGesture
 		
 		
 		
-		// moving is true when the step is below the threshold, that is, when the position is
-		// almost still.
-		bool moving = Mathf.Abs(distance) < m_currentSpeedThreshold;
+		// The position counts as still while each step stays below the threshold.
+		bool still = Mathf.Abs(distance) < m_currentSpeedThreshold;
 		
 		if(m_isHoldTriggered == false)
 		{
-			if(moving)
+			if(still)
 			{
 				m_timer+= Time.deltaTime;
 				
@@ -131,14 +127,14 @@ public class HoldGesture
 		}
 		else 
 		{
-			if(!moving)
+			if(!still)
 			{
 				m_timer = 0;
 				m_isHoldTriggered = false;
 				if(OnHoldReleased != null)
 				{
-					bool fromRighHand;
-					OnHoldReleased( this.GetMovingDirection(out fromRighHand),fromRighHand);
+					bool isFromRight;
+					OnHoldReleased( this.GetMovingDirection(out isFromRight),isFromRight);
 				}
 			}
 		}
