@@ -225,13 +225,13 @@ public class HandControl2 : MonoBehaviour, IControl
 
 	private void InitHandConfig(PXCMHandConfiguration handConfig)
 	{
-		bool enableSegmentationImage = false;
+		bool continuousGesture = false;
 
-		handConfig.EnableGesture(RSUnityToolkit.MCTTypes.GetGesture(RSUnityToolkit.MCTTypes.RSUnityToolkitGestures.Grab), enableSegmentationImage);
-		handConfig.EnableGesture(RSUnityToolkit.MCTTypes.GetGesture(RSUnityToolkit.MCTTypes.RSUnityToolkitGestures.Tap), enableSegmentationImage);
-		handConfig.EnableGesture(RSUnityToolkit.MCTTypes.GetGesture(RSUnityToolkit.MCTTypes.RSUnityToolkitGestures.Swipe), enableSegmentationImage);
-		// V_Sign and ThumbUp are enabled with the flag set to true. ProcessGestures counts them
-		// only in their IN_PROGRESS state.
+		handConfig.EnableGesture(RSUnityToolkit.MCTTypes.GetGesture(RSUnityToolkit.MCTTypes.RSUnityToolkitGestures.Grab), continuousGesture);
+		handConfig.EnableGesture(RSUnityToolkit.MCTTypes.GetGesture(RSUnityToolkit.MCTTypes.RSUnityToolkitGestures.Tap), continuousGesture);
+		handConfig.EnableGesture(RSUnityToolkit.MCTTypes.GetGesture(RSUnityToolkit.MCTTypes.RSUnityToolkitGestures.Swipe), continuousGesture);
+		// V_Sign and ThumbUp are enabled as continuous gestures. ProcessGestures counts them only
+		// in their IN_PROGRESS state.
 		handConfig.EnableGesture(RSUnityToolkit.MCTTypes.GetGesture(RSUnityToolkit.MCTTypes.RSUnityToolkitGestures.V_Sign), true);
 		handConfig.EnableGesture(RSUnityToolkit.MCTTypes.GetGesture(RSUnityToolkit.MCTTypes.RSUnityToolkitGestures.ThumbUp), true);
 
