@@ -16,7 +16,7 @@ public class CoreAnimatorScript : MonoBehaviour {
 	/// Counts completion callbacks, because four cluster tweens share one handler and only the
 	/// fourth may advance the sequence.
 	/// </summary>
-	private int crt;
+	private int completedTweens;
 
 	//COMECA AQUI!!!
 	private void Start () {
@@ -46,12 +46,12 @@ public class CoreAnimatorScript : MonoBehaviour {
 	//PARTE 1
 	private void Step1()
 	{
-		crt++;
+		completedTweens++;
 		// Reset before starting the ring so that End can reuse the same counter for the four
 		// return tweens.
-		if(crt == 4)
+		if(completedTweens == 4)
 		{
-			crt = 0;
+			completedTweens = 0;
 			LeanTween.rotateAroundLocal (GameObject.Find ("Holo_Ring"), Vector3.right,90f,3f).setEase(LeanTweenType.easeInOutQuad).setDelay(0.0f).setOnComplete(Step2);
 		}
 	}
@@ -85,11 +85,11 @@ public class CoreAnimatorScript : MonoBehaviour {
 	//PARTE 5 - A ANIMACAO JAH TEM UM FIM
 	private void End()
 	{
-		crt++;
+		completedTweens++;
 		// Nothing restarts the sequence here, so the reset only leaves the counter at zero.
-		if(crt == 4)
+		if(completedTweens == 4)
 		{
-			crt = 0;
+			completedTweens = 0;
 		}
 	}
 
