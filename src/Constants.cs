@@ -7,7 +7,8 @@ public static class Constants {
 	public const string RESOURCES_FOLDER = "Resources\\";
 	
 	/// <summary>
-	/// Seconds before a song's end at which UpdatePlaylist advances.
+	/// Seconds before a song's end at which the playlist advances (UpdatePlaylist, and
+	/// MoodFluxController.CheckSongChange).
 	/// </summary>
 	public const float PLAYLIST_CHANGE_DELAY = 1.0f;
 	

@@ -13,8 +13,8 @@ public class GenreLikenessData
         this._genre = genreName;
         // A new genre starts with one play and a neutral 0.5 likeness, so it is neither favoured
         // nor avoided.
-        this._noOfSongsPlayed = 1;
-        this._likenessCoeficient = 0.5f;
+        this._noOfSongsPlayed = Constants.DEFAULT_NUMBER_OF_SONGS_PLAYED;
+        this._likenessCoeficient = Constants.DEFAULT_LIKENESS;
     }
 
     public string Genre

@@ -556,7 +556,7 @@ public class MoodFluxController : MonoBehaviour {
 			// This treats the song as over when less than one second remains, because the play
 			// time may never exactly reach the duration. PlayNextMoodSong is then called on every
 			// frame within that second until the song changes.
-			if (Math.Abs(moodFluxPlayer.CurrentSong.Duration.TotalSeconds - moodFluxPlayer.CurrentPlayTime().TotalSeconds) < 1) {
+			if (Math.Abs(moodFluxPlayer.CurrentSong.Duration.TotalSeconds - moodFluxPlayer.CurrentPlayTime().TotalSeconds) < Constants.PLAYLIST_CHANGE_DELAY) {
 				PlayNextMoodSong();
 			}
 		}
