@@ -274,9 +274,7 @@ public class MoodFluxPlayer {
         }
         if (genreLikenessD != null)
         {
-            // salvez in alta variabila pentru a nu fi afectata de modificarea de la linia urmatoare
-            float tempVar = (genreLikenessD.LikenessCoeficient * genreLikenessD.NoOfSongsPlayed + songLikeness) / (genreLikenessD.NoOfSongsPlayed + 1);
-            genreLikenessD.LikenessCoeficient = tempVar;
+            genreLikenessD.LikenessCoeficient = (genreLikenessD.LikenessCoeficient * genreLikenessD.NoOfSongsPlayed + songLikeness) / (genreLikenessD.NoOfSongsPlayed + 1);
             genreLikenessD.NoOfSongsPlayed++;
         }
         else
