@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules that the jobs rest on, through the scripts' public calls.</summary>
+/// <summary>The library, playlist, likeness, hold, nose and angle rules, through the scripts' public calls.</summary>
 public class RulesTests
 {
 	static Dictionary<string, List<SongData>> Library()
