@@ -826,13 +826,13 @@ public class MoodFluxController : MonoBehaviour {
 		// For the songs view, currentViewContext is still the song that was picked, so its Genre
 		// gives back the band list of that genre.
 		if(currentView == ViewType.Songs) {
-			List<SongData> genres = PlayerUtil.GetBandDatasForGenre(moodFluxPlayer.LibrarySongs,currentViewContext.Genre);
-			songNodeGenerator.GenerateSongNodes(genres);
+			List<SongData> genreBands = PlayerUtil.GetBandDatasForGenre(moodFluxPlayer.LibrarySongs,currentViewContext.Genre);
+			songNodeGenerator.GenerateSongNodes(genreBands);
 			
 			currentView = ViewType.Bands;
 		} else if(currentView == ViewType.Bands) {
-			List<SongData> genreSongs = PlayerUtil.GetAllGenreDatas(moodFluxPlayer.LibrarySongs);
-			songNodeGenerator.GenerateSongNodes(genreSongs);
+			List<SongData> genreList = PlayerUtil.GetAllGenreDatas(moodFluxPlayer.LibrarySongs);
+			songNodeGenerator.GenerateSongNodes(genreList);
 			
 			currentView = ViewType.Genres;
 			if(!moodFluxPlayer.isPlaying()) {
