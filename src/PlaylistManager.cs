@@ -88,10 +88,10 @@ public class PlaylistManager {
 				int currentSongIndex = _playlist.IndexOf(_currentSong);
 				if(currentSongIndex != -1) {
 					
-					int nextSongIndex = --currentSongIndex;
+					int previousSongIndex = --currentSongIndex;
 					
-					if(nextSongIndex >= 0) {
-						_currentSong = _playlist[nextSongIndex];
+					if(previousSongIndex >= 0) {
+						_currentSong = _playlist[previousSongIndex];
 					} else {
 						_currentSong = _playlist[_playlist.Count - 1];
 					}
