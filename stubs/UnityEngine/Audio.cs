@@ -171,15 +171,17 @@ namespace UnityEngine
 			for (int len = 2; len <= n; len <<= 1)
 			{
 				double ang = -2 * Math.PI / len;
-				for (int i = 0; i < n; i += len)
-					for (int k = 0; k < len / 2; k++)
+				for (int k = 0; k < len / 2; k++)
+				{
+					double wr = Math.Cos(ang * k), wi = Math.Sin(ang * k);
+					for (int i = 0; i < n; i += len)
 					{
-						double wr = Math.Cos(ang * k), wi = Math.Sin(ang * k);
 						int a = i + k, b = a + len / 2;
 						double xr = re[b] * wr - im[b] * wi, xi = re[b] * wi + im[b] * wr;
 						re[b] = re[a] - xr; im[b] = im[a] - xi;
 						re[a] += xr; im[a] += xi;
 					}
+				}
 			}
 		}
 	}
