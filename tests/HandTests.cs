@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -88,12 +86,7 @@ public class HandTests
 		Assert.Equal(0f, emotion.GetRating(false));
 		for (int i = 0; i < 10; i++) Do("nose " + (300 + i % 2 * 20) + " 200");
 		Assert.True(emotion.GetRating(false) > 0.5f);
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try { Do("key Space"); Click(60, 70); }
-		finally { Console.SetOut(console); }
-		Assert.Matches("add likeness for [A-Za-z]+ the value 0\\.[5-9]|the value 1", log.ToString());
+		Assert.Matches("add likeness for [A-Za-z]+ the value 0\\.[5-9]|the value 1", Log(() => { Do("key Space"); Click(60, 70); }));
 	}
 
 	[Fact]

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 using static SceneDriver;
@@ -7,16 +5,6 @@ using static SceneDriver;
 /// <summary>The 2D test scene's controls, clicked at the rects that its OnGUI draws.</summary>
 public class PlayerSceneTests
 {
-	static string Log(Action action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try { action(); }
-		finally { Console.SetOut(console); }
-		return log.ToString();
-	}
-
 	[Fact]
 	public void PickAddPlayThePlaylistAndMoveOnAtASongsEnd()
 	{

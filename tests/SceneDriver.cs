@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -42,6 +44,17 @@ public static class SceneDriver
 	public static void Click(float x, float y, int button = 0)
 	{
 		Do("move " + x + " " + (720 - y), "down " + button, "up " + button);
+	}
+
+	/// <summary>What the action writes to the console.</summary>
+	public static string Log(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try { action(); }
+		finally { Console.SetOut(console); }
+		return log.ToString();
 	}
 
 	public static AudioSource Audio()
